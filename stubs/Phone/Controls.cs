@@ -127,6 +127,17 @@ namespace System.Windows.Controls
     {
         public string GroupName { get; set; }
 
+        // Checking one unchecks the others of its group on the page.
+        internal override void OnChecked()
+        {
+            FrameworkElement root = this;
+            while (root.Parent != null)
+                root = root.Parent;
+            foreach (RadioButton other in Device.Tree(root, false).OfType<RadioButton>())
+                if (other != this && other.GroupName == GroupName)
+                    other.IsChecked = false;
+        }
+
         internal override string Describe()
         {
             return (IsChecked == true ? "(o) " : "( ) ") + Content;
@@ -213,7 +224,22 @@ namespace System.Windows.Controls.Primitives
 {
     public class ToggleButton : ContentControl
     {
-        public bool? IsChecked { get; set; }
+        bool? isChecked;
+
+        public bool? IsChecked
+        {
+            get { return isChecked; }
+            set
+            {
+                isChecked = value;
+                if (value == true)
+                    OnChecked();
+            }
+        }
+
+        internal virtual void OnChecked()
+        {
+        }
     }
 
     /// <summary>

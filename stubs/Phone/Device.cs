@@ -140,7 +140,7 @@ namespace Microsoft.Phone.Emulator
         }
 
         // The element and those below it; with shown, only what is on the screen.
-        static IEnumerable<FrameworkElement> Tree(FrameworkElement element, bool shown)
+        internal static IEnumerable<FrameworkElement> Tree(FrameworkElement element, bool shown)
         {
             if (shown && element.Visibility == Visibility.Collapsed)
                 return Enumerable.Empty<FrameworkElement>();
@@ -174,13 +174,7 @@ namespace Microsoft.Phone.Emulator
             else if (found is ToggleSwitch)
                 ((ToggleSwitch)found).Toggle();
             else if (found is RadioButton)
-            {
-                var radio = (RadioButton)found;
-                foreach (RadioButton other in Tree(page, false).OfType<RadioButton>())
-                    if (other.GroupName == radio.GroupName)
-                        other.IsChecked = false;
-                radio.IsChecked = true;
-            }
+                ((RadioButton)found).IsChecked = true;
             else
                 ((ApplicationBarMenuItem)found).OnClick();
         }

@@ -1,4 +1,5 @@
 using Microsoft.Phone.Controls;
+using Microsoft.Phone.Scheduler;
 using Microsoft.Phone.Shell;
 using System;
 using System.IO.IsolatedStorage;
@@ -7,6 +8,7 @@ using System.Windows.Media.Imaging;
 using ToDoList.Model;
 using ToDoList.View;
 using TaskManager.Business;
+using ScheduledTaskAgent;
 
 namespace ToDoList.Push
 {
@@ -37,6 +39,7 @@ namespace ToDoList.Push
             var uri = MakePinnedProjectUri();
             if (ShellTileHelpersCore.IsPinned(uri))
                 ShellTileHelpersCore.UnPin(uri);
+            new SettingsWorkaround { UseTileUpdater = false }.Save();
         }
 
         /// <summary>
@@ -102,6 +105,11 @@ namespace ToDoList.Push
 
             var pageUri = MakePinnedProjectUri();
             ShellTileHelpersCore.Pin(pageUri, tile);
+
+            // The scheduled agent keeps the tile's count while UseTileUpdater is set.
+            if (ScheduledActionService.Find("TaskManagerTileUpdater") == null)
+                ScheduledActionService.Add(new PeriodicTask("TaskManagerTileUpdater") { Description = "Keeps the task count on the live tile." });
+            new SettingsWorkaround { UseTileUpdater = true }.Save();
         }
 
 

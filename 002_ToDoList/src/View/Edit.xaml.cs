@@ -71,9 +71,8 @@ namespace ToDoList.View
                         // First throws if the task's tag name matches no stored tag, which also
                         // ends in the catch.
                         var onetag = context.Tags.First(e => e.Name == TaskToList.Tag);
-                        // Maps the tag Id to a picker index, which only holds while tag Ids run 1,
-                        // 2, 3… in list order; Id 3 selects the third item.
-                        listPicker.SelectedIndex = onetag.Id-1;
+                        // Selects the picker's item whose Id is the tag's.
+                        listPicker.SelectedIndex = TagList.FindIndex(t => t.Id == onetag.Id);
                     }
                 }
                 else

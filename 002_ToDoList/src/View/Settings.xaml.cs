@@ -39,9 +39,9 @@ namespace ToDoList.View
 
         private void toggleAlertClick(object sender, RoutedEventArgs e)
         {
-            // The branch treats an unchecked state as the signal to switch on. The stored value
-            // must stay the string "True", because the constructor matches that exact text.
-            if (!toggle.IsChecked.GetValueOrDefault() && toggle.IsChecked.HasValue)
+            // Click comes after the toggle, so a checked switch means on. The stored value must
+            // stay the string "True", because the constructor matches that exact text.
+            if (toggle.IsChecked.GetValueOrDefault() && toggle.IsChecked.HasValue)
             {
                 toggle.Content = "On";
                 settings["toggleAlert"] = "True";
@@ -56,7 +56,7 @@ namespace ToDoList.View
         private void togglePinClick(object sender, RoutedEventArgs e)
         {
             ShellTileHelpersUI pinControl = new ShellTileHelpersUI();
-            if (!togglePin.IsChecked.GetValueOrDefault() && togglePin.IsChecked.HasValue)
+            if (togglePin.IsChecked.GetValueOrDefault() && togglePin.IsChecked.HasValue)
             {
                 togglePin.Content = "On";
                 // If the user cancels, the label still reads "On" but no tile is pinned and
