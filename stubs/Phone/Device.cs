@@ -25,7 +25,7 @@ namespace Microsoft.Phone.Emulator
         readonly TextWriter output;
         bool closed;
 
-        public static Device Current { get; private set; }
+        internal static Device Current { get; private set; }
 
         /// <summary>
         /// A new phone: no tile but the app's own, no scheduled task. The navigation that the

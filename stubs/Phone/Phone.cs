@@ -327,16 +327,14 @@ namespace Microsoft.Advertising.Mobile.UI
 
 namespace Coding4Fun.Phone.Controls
 {
+    // How a pop-up ended; the app reads only the Result.
     public enum PopUpResult
     {
-        Ok,
-        Cancelled
     }
 
     public class PopUpEventArgs<T, TPopUpResult> : EventArgs
     {
         public T Result { get; internal set; }
-        public TPopUpResult PopUpResult { get; internal set; }
     }
 
     /// <summary>
@@ -352,11 +350,8 @@ namespace Coding4Fun.Phone.Controls
         {
             Device.Current.Print("prompt: " + Title);
             string text = Device.Current.Ask();
-            var args = new PopUpEventArgs<string, PopUpResult>();
-            args.Result = string.IsNullOrEmpty(text) ? null : text;
-            args.PopUpResult = args.Result == null ? PopUpResult.Cancelled : PopUpResult.Ok;
             if (Completed != null)
-                Completed(this, args);
+                Completed(this, new PopUpEventArgs<string, PopUpResult> { Result = string.IsNullOrEmpty(text) ? null : text });
         }
     }
 }
