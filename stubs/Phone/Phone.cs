@@ -109,7 +109,7 @@ namespace Microsoft.Phone.Controls
     /// </summary>
     public class WebBrowser : Control
     {
-        public Uri Source { get; private set; }
+        internal Uri Source { get; private set; }
         public event EventHandler<NavigationEventArgs> LoadCompleted;
 
         public void Navigate(Uri uri)

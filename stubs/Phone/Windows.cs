@@ -84,7 +84,7 @@ namespace System.Windows
         object dataContext;
 
         public string Name { get; set; }
-        public FrameworkElement Parent { get; internal set; }
+        internal FrameworkElement Parent { get; set; }
         public event RoutedEventHandler Loaded;
 
         /// <summary>
