@@ -51,6 +51,17 @@ namespace ToDoList.Tests
         }
 
         [Fact]
+        public void EditReturnsToTheMainPageWhenTheTasksTagWasDeleted()
+        {
+            Device phone = Phone.Start();
+            phone.Does("pick TaskManager 3", "pick TagListBox 1", "tap delete", "pick TaskManager 0");
+
+            string screen = phone.Does("pick OverdueList 2", "tap edit");
+            Assert.EndsWith("page: /View/Edit.xaml\npage: /MainPage.xaml\n", screen);
+            Assert.Equal("个人", Stored(3).Tag);
+        }
+
+        [Fact]
         public void CancellingAnEditStoresNothing()
         {
             Phone.Start().Does("pick OverdueList 0", "tap edit", "type textBoxUserInput Changed", "tap toggle", "tap cancel");

@@ -24,7 +24,7 @@ namespace ToDoList.View
         /// <summary>
         /// Loads the tag list for the picker, then the task named by the "taskId" setting; any
         /// failure, including a missing setting key or no matching task, sends the user back to the
-        /// main page.
+        /// main page once this page is shown, since NavigationService is not set while it is built.
         /// </summary>
         public Edit()
         {
@@ -77,12 +77,12 @@ namespace ToDoList.View
                 }
                 else
                 {
-                    NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
+                    Deployment.Current.Dispatcher.BeginInvoke(() => NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative)));
                 }
             }
             catch (Exception ex)
             {
-                NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
+                Deployment.Current.Dispatcher.BeginInvoke(() => NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative)));
             }
         }
 
