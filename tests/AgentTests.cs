@@ -26,6 +26,18 @@ namespace ToDoList.Tests
         }
 
         [Fact]
+        public void WithTheLocationSettingOnTheAgentWaitsForTheUpdaterAndCompletes()
+        {
+            Device phone = Phone.Start("ok\n");
+            phone.Does("tap reminder count tile");
+            new SettingsWorkaround { UseLocation = true, UseTileUpdater = true }.Save();
+            Phone.Store(new Tasks { Title = "fifth" });
+
+            Assert.Contains("agent: NotifyComplete", phone.Does("agent"));
+            Assert.Contains("Count: 5,", phone.Does("tiles"));
+        }
+
+        [Fact]
         public void WithNoSharedSettingsTheAgentCompletesHavingDoneNothing()
         {
             Device phone = Phone.Start("ok\n");

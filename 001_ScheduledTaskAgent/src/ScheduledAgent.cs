@@ -15,8 +15,10 @@ namespace ScheduledTaskAgent
     public class ScheduledAgent : Microsoft.Phone.Scheduler.ScheduledTaskAgent
     {
         private static volatile bool _classInitialized;
-        System.Threading.WaitHandle[] runningHelperHandles;
-        IBackgroundTaskHelper[] runningHelpers;
+        // One slot for the tile updater, the only helper a run starts; its handle stays set while
+        // no helper is running in it.
+        System.Threading.ManualResetEvent[] runningHelperHandles = { new System.Threading.ManualResetEvent(true) };
+        IBackgroundTaskHelper[] runningHelpers = new IBackgroundTaskHelper[1];
 
 
         TaskHelperCompletionStatus locationStatus;
@@ -104,6 +106,8 @@ namespace ScheduledTaskAgent
         private void DoTileUpdates(object ununsed)
         {
             IBackgroundTaskHelper updater = new TaskProgressTileUpdater();
+            runningHelpers[0] = updater;
+            runningHelperHandles[0].Reset();
             updater.Completed += updater_Completed;
             updater.Start();
         }
@@ -115,6 +119,7 @@ namespace ScheduledTaskAgent
         void updater_Completed(object sender, TaskHelperEventArgs e)
         {
             updaterStatus = e.Status;
+            runningHelperHandles[0].Set();
         }
     }
 

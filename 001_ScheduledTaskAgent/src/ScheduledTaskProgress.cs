@@ -40,6 +40,7 @@ namespace ScheduledTaskAgent
                 // The whole table is loaded and then counted; for example, 3 rows give a tile
                 // count of 3.
                 var tasks = dc.Task.Select(e => e).ToList();
+                dc.Dispose();
 
                 ShellTile FlipTile = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString().Contains("TileID=2"));
                 ShellTileData Data = new StandardTileData()
