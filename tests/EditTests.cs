@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Microsoft.Phone.Emulator;
 using ToDoList.Model;
@@ -28,6 +29,34 @@ namespace ToDoList.Tests
             Assert.Equal(new object[] { "Renamed", "New notes", "03/05/2027 2:37 PM", true, "!", "待办" },
                 new object[] { edited.Title, edited.Details, edited.Date, edited.hasDate, edited.LineImportant, edited.Tag });
             Assert.Contains("LaterList:\n  0. Renamed\n", phone.Does("show"));
+        }
+
+        [Fact]
+        public void ChoosingNormalClearsTheImportantMark()
+        {
+            Phone.Start().Does("pick OverdueList 0", "tap edit", "tap Normal", "tap save");
+
+            Assert.Null(Stored(1).LineImportant);
+        }
+
+        [Fact]
+        public void InADayFirstCultureEditedDatesAreReadBackAndUnreadableOnesAreLeftOutOfTheLists()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+            try
+            {
+                Device phone = Phone.Start();
+                Phone.Store(new Tasks { Title = "US date", hasDate = true, Date = "12/20/2030 6:30 PM" });
+                Assert.Contains("MainListBox:\n  0. 尝试使用提醒我\n  1. US date\n", phone.Does("tap refresh", "pick TaskManager 1", "show"));
+
+                phone.Does("pick TaskManager 0", "pick OverdueList 1", "tap edit", "set datePicker 2030-03-20", "tap save");
+                Assert.Contains("LaterList:\n  0. 尝试使用提醒我\naddBtnImage", phone.Does("show"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -32,7 +32,7 @@ namespace ToDoList.Tests
 
             phone.Does("tap togglePin");
             Assert.DoesNotContain("TileID", phone.Does("tiles"));
-            phone.Does("tap togglePin", "tap togglePin");
+            phone.Does("tap togglePin");
             Assert.Contains(Tile + "5, BackBackgroundImage: isostore:/Shared/ShellContent/tile.jpg (Today 1 Important 3 Overdue 4 All 5)", phone.Does("tiles"));
             Assert.Equal("True", IsolatedStorageSettings.ApplicationSettings["togglePin"].ToString());
 

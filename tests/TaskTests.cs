@@ -23,6 +23,15 @@ namespace ToDoList.Tests
         }
 
         [Fact]
+        public void ATaskDueTomorrowIsListedUnderLaterNotToday()
+        {
+            Device phone = Phone.Start();
+            phone.Does("tap add", "type textBoxUserInput Tomorrow", "tap toggle", "set datePicker " + DateTime.Now.AddDays(1).ToString("yyyy-MM-dd"), "tap save");
+
+            Assert.Contains("TodayList: (no items)\nlaterTxt: later\nLaterList:\n  0. Tomorrow\n", phone.Does("show"));
+        }
+
+        [Fact]
         public void ATaskWithTheDueDateSwitchedOffHasNoDateAndIsListedOnlyUnderAllTasks()
         {
             Device phone = Phone.Start();

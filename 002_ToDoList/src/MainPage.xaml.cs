@@ -171,24 +171,27 @@ namespace ToDoList
                     where e.LineImportant == "!"
                     orderby e.Id
                     select e;
+                // A task whose date doesn't parse in the phone's culture is left out of the three
+                // lists below, as it is left out of the alert; each task's parsed date is in date.
+                DateTime date = new DateTime();
                 /* Items overdue */
                 OverdueList.ItemsSource =
                     (from e in itemsInDb
-                    where e.hasDate == true
-                    where DateTime.Parse(e.Date).Date < DateTime.Now.Date
+                    where e.hasDate == true && DateTime.TryParse(e.Date, out date)
+                    where date.Date < DateTime.Now.Date
                     select e).ToList();
                 /* Items due today */
                 TodayList.ItemsSource =
                     (from e in itemsInDb
-                    where e.hasDate == true
-                    where DateTime.Parse(e.Date).Date >= DateTime.Now.Date
-                    where DateTime.Parse(e.Date).Date <= DateTime.Now.Date.AddDays(1)
+                    where e.hasDate == true && DateTime.TryParse(e.Date, out date)
+                    where date.Date >= DateTime.Now.Date
+                    where date.Date < DateTime.Now.Date.AddDays(1)
                     select e).ToList();
                 /* Items due later */
                 LaterList.ItemsSource =
                     (from e in itemsInDb
-                    where e.hasDate == true
-                    where DateTime.Parse(e.Date).Date > DateTime.Now.Date.AddDays(1)
+                    where e.hasDate == true && DateTime.TryParse(e.Date, out date)
+                    where date.Date >= DateTime.Now.Date.AddDays(1)
                     select e).ToList();
                 TagListBox.ItemsSource = tagsItems;
                 

@@ -18,13 +18,14 @@ namespace TaskManager.Business
             }
         }
 
-        /* Due today or tomorrow, as TodayList */
+        /* Due today, as TodayList; a date that doesn't parse counts nowhere, as in the lists */
         public static int CountTodayTasks()
         {
+            DateTime date = new DateTime();
             return (from e in AllTasks()
-                    where e.hasDate == true
-                    where DateTime.Parse(e.Date).Date >= DateTime.Now.Date
-                    where DateTime.Parse(e.Date).Date <= DateTime.Now.Date.AddDays(1)
+                    where e.hasDate == true && DateTime.TryParse(e.Date, out date)
+                    where date.Date >= DateTime.Now.Date
+                    where date.Date < DateTime.Now.Date.AddDays(1)
                     select e).Count();
         }
 
@@ -37,9 +38,10 @@ namespace TaskManager.Business
         /* Due before today, as OverdueList */
         public static int CountOverdueTasks()
         {
+            DateTime date = new DateTime();
             return (from e in AllTasks()
-                    where e.hasDate == true
-                    where DateTime.Parse(e.Date).Date < DateTime.Now.Date
+                    where e.hasDate == true && DateTime.TryParse(e.Date, out date)
+                    where date.Date < DateTime.Now.Date
                     select e).Count();
         }
 

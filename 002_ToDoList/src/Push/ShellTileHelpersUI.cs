@@ -24,13 +24,13 @@ namespace ToDoList.Push
         }
 
         /// <summary>
-        /// This matches by substring of the task id, so id 2 also matches any tile URI containing
-        /// "2", such as "TileID=2".
+        /// A task's tile is the one that opens its details page, matched by that exact URI, so
+        /// id 2 matches neither "TileID=2" nor the tile of task 12.
         /// </summary>
         public static bool IsPinned(Tasks project)
         {
             MakePinnedProjectUri();
-            var result = ShellTileHelpersCore.IsPinned(project.Id.ToString());
+            var result = ShellTileHelpersCore.IsPinned(new Uri("/View/DetailsPage.xaml?selectedItem=" + project.Id, UriKind.Relative));
             return result;
         }
 
@@ -84,12 +84,13 @@ namespace ToDoList.Push
                 storage.CreateDirectory("/Shared/ShellContent");
             }
 
-            using (IsolatedStorageFileStream targetStream = storage.OpenFile(fileName, System.IO.FileMode.OpenOrCreate))
+            using (IsolatedStorageFileStream targetStream = storage.OpenFile(fileName, System.IO.FileMode.Create))
             {
                 // This writes a 173x173 JPEG at full quality, with the orientation argument left
                 // at 0.
                 bitmap.SaveJpeg(targetStream, 173, 173, 0, 100);
             }
+            storage.Dispose();
 
 
 
@@ -116,7 +117,7 @@ namespace ToDoList.Push
 
         public static void UnPinProject(Tasks p)
         {
-            ShellTileHelpersCore.UnPin(p.Id.ToString());
+            ShellTileHelpersCore.UnPin(new Uri("/View/DetailsPage.xaml?selectedItem=" + p.Id, UriKind.Relative));
         }
 
         public static Uri MakePinnedProjectUri()

@@ -114,15 +114,13 @@ namespace ToDoList
                     {
                         taskToMarkAsImportant.LineImportant = "!";
                         database.SubmitChanges();
-                        NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
                     }
                     else
                     {
                         MessageBox.Show("发生一个错误，请重试!。");
                     }
                 }
-                // This runs after the navigation above, so two navigations are queued when the
-                // task was found.
+                // The only navigation: the task is shown again, with its new mark.
                 NavigationService.Navigate(new Uri("/View/DetailsPage.xaml?selectedItem=" + DetailId, UriKind.Relative));
             }
         }

@@ -33,18 +33,21 @@ namespace ToDoList.View
             {
                 _client.GetTokenAsync(userToken =>
                 {
-                    // The request token is stored under the same keys as the access token, so a
-                    // later visit that finds these keys treats the user as signed in.
-                    settings["Secret"] = userToken.Secret;
-                    settings["Token"] = userToken.Token;
-
+                    // The request token is kept only by the client: the settings get the access
+                    // token once the user has authorized, and a later visit that finds them treats
+                    // the user as signed in.
                     _client = new DropNetClient("YOUR_DROPBOX_APP_KEY", "YOUR_DROPBOX_APP_SECRET");
                     _client.UserLogin = new UserLogin() { Token = userToken.Token, Secret = userToken.Secret };
 
                     string url = _client.BuildAuthorizeUrl("http://login.example/callback.htm");
 
-                    loginBrowser.LoadCompleted += loginBrowser_LoadCompleted;
-                    loginBrowser.Navigate(new Uri(url));
+                    // The callback may run off the UI thread, so the browser is reached through the
+                    // dispatcher.
+                    Deployment.Current.Dispatcher.BeginInvoke(() =>
+                    {
+                        loginBrowser.LoadCompleted += loginBrowser_LoadCompleted;
+                        loginBrowser.Navigate(new Uri(url));
+                    });
                 },
                     error =>
                     {
@@ -85,9 +88,12 @@ namespace ToDoList.View
 
                                                 _client.UserLogin = new UserLogin() { Token = settings["Token"].ToString(), Secret = settings["Secret"].ToString() };
 
-                                                loginBrowser.Visibility = System.Windows.Visibility.Collapsed;
-                                                LoggedMSG.Visibility = System.Windows.Visibility.Visible;
-                                                buttonLoggedMSG.Visibility = System.Windows.Visibility.Visible;
+                                                Deployment.Current.Dispatcher.BeginInvoke(() =>
+                                                {
+                                                    loginBrowser.Visibility = System.Windows.Visibility.Collapsed;
+                                                    LoggedMSG.Visibility = System.Windows.Visibility.Visible;
+                                                    buttonLoggedMSG.Visibility = System.Windows.Visibility.Visible;
+                                                });
                                             },
                                           error => { });
         }
@@ -114,7 +120,7 @@ namespace ToDoList.View
 
             _client.UploadFileAsync("/TaskManagerWP7", "TaskManagerBackUp.txt", data2,
                 sucess => { },    //上传成功要干嘛
-                error => { MessageBox.Show("Upload Error Happened please try again later."); }   //上传失败要干嘛
+                error => { Deployment.Current.Dispatcher.BeginInvoke(() => MessageBox.Show("Upload Error Happened please try again later.")); }   //上传失败要干嘛
                 );
         }
 

@@ -127,9 +127,10 @@ namespace ToDoList.View
                     // Seconds are dropped; a date of 5 March 2013 with a time of 14:37:52 gives
                     // 2013-03-05 14:37:00.
                     DateTime hehe = new DateTime(Date.Year, Date.Month, Date.Day, Time.Hour, Time.Minute, 0);
-                    // Stored as text, e.g. "03/05/2013 2:37 PM"; any reader of Date must parse
-                    // this exact format.
-                    TaskToList.Date = hehe.ToString("MM/dd/yyyy h:mm tt");
+                    // Stored as text in the culture's short date and a 12-hour time, as AddToDo
+                    // stores it, so that DateTime.Parse reads it back: e.g. "3/5/2013 2:37 PM" in
+                    // en-US, "05/03/2013 2:37 pm" in en-GB.
+                    TaskToList.Date = hehe.ToString("d") + " " + hehe.ToString("h:mm tt");
                 }
 
                 TaskToList.Title = textBoxUserInput.Text;
@@ -143,11 +144,12 @@ namespace ToDoList.View
                     TaskToList.Tag = tag.Name;
                 }
 
-                // Only sets the mark; choosing Normal does not clear an existing "!".
+                // Important sets the mark; Normal clears it, as AddToDo leaves it unset.
                 if (isImportant.IsChecked != null && (bool)isImportant.IsChecked)
                 {
                     TaskToList.LineImportant = "!";
                 }
+                else TaskToList.LineImportant = null;
                 context.SubmitChanges();
                 MessageBox.Show("任务已添加");
                 NavigationService.Navigate(new Uri("/ToDoList;component/MainPage.xaml", UriKind.Relative));

@@ -59,12 +59,17 @@ namespace ToDoList.View
             if (togglePin.IsChecked.GetValueOrDefault() && togglePin.IsChecked.HasValue)
             {
                 togglePin.Content = "On";
-                // If the user cancels, the label still reads "On" but no tile is pinned and
+                // If the user cancels, the switch goes back to off; no tile is pinned and
                 // "togglePin" keeps its old value.
                 if (MessageBox.Show("设置一个瓷砖来统计活动的提醒?", "设置瓷砖", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
                     pinControl.PinProjects();
                     settings["togglePin"] = "True";
+                }
+                else
+                {
+                    togglePin.IsChecked = false;
+                    togglePin.Content = "Off";
                 }
             }
             else
