@@ -103,7 +103,7 @@ namespace ScheduledTaskAgent
         /// <summary>
         /// The parameter is ignored; the only caller passes null.
         /// </summary>
-        private void DoTileUpdates(object ununsed)
+        private void DoTileUpdates(object unused)
         {
             IBackgroundTaskHelper updater = new TaskProgressTileUpdater();
             runningHelpers[0] = updater;

@@ -270,7 +270,7 @@ namespace ToDoList
             // Reset selected index to -1 (no selection)
             TodayList.SelectedIndex = -1;
         }
-        /* Overdure events */
+        /* Overdue events */
         private void OverdueList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // If selected index is -1 (no selection)
@@ -288,7 +288,7 @@ namespace ToDoList
             OverdueList.SelectedIndex = -1;
         }
 
-        /* Overdure on all tasks event */
+        /* Overdue on all tasks event */
         private void OverDueListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // If selected index is -1 (no selection)
@@ -344,14 +344,14 @@ namespace ToDoList
             addTagMenu.Click += new EventHandler(ButtonAddT_Click);
 
             // Delete tag menu item
-            ApplicationBarMenuItem deteteTagMenu = new ApplicationBarMenuItem();
-            deteteTagMenu.Text = "Delete Tag";
-            deteteTagMenu.Click += new EventHandler(ButtonDeleteT_Click);
+            ApplicationBarMenuItem deleteTagMenu = new ApplicationBarMenuItem();
+            deleteTagMenu.Text = "Delete Tag";
+            deleteTagMenu.Click += new EventHandler(ButtonDeleteT_Click);
 
 
             // Add buttons to the pages
             ApplicationBar.MenuItems.Add(addTagMenu);
-            ApplicationBar.MenuItems.Add(deteteTagMenu);
+            ApplicationBar.MenuItems.Add(deleteTagMenu);
 
             ApplicationBar.IsVisible = true;
         }

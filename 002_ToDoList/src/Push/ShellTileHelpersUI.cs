@@ -54,7 +54,7 @@ namespace ToDoList.Push
             if (ShellTileHelpersCore.IsPinned(uri))
                 ShellTileHelpersCore.UnPin(uri);
 
-            TileControl Control1 = new TileControl();
+            TileControl tileControl = new TileControl();
             var data = new TileData()
             {
                 Today = Partial.CountTodayTasks().ToString(),
@@ -63,14 +63,14 @@ namespace ToDoList.Push
                 AllTask = Partial.CountAllActiveTasks().ToString()
             };
 
-            Control1.DataContext = data;
+            tileControl.DataContext = data;
             // 173x173 is the standard tile size. The control is never in the visual tree, so it
             // must be measured and arranged by hand or it renders empty.
-            Control1.Measure(new Size(173, 173));
-            Control1.Arrange(new Rect(0, 0, 173, 173));
+            tileControl.Measure(new Size(173, 173));
+            tileControl.Arrange(new Rect(0, 0, 173, 173));
 
             var bitmap = new WriteableBitmap(173, 173);
-            bitmap.Render(Control1, null);
+            bitmap.Render(tileControl, null);
             // Without Invalidate the rendered pixels are not committed to the bitmap.
             bitmap.Invalidate();
 

@@ -109,22 +109,22 @@ namespace ToDoList.View
             _client.CreateFolderAsync("TaskManagerWP7", s => { }, ee => { });  //如果成功了，那么以后再创建，就会报错，never mind
             List<Tasks> dblist = context.Task.Select(ee => ee).ToList();
             stringTask = "";
-            foreach (var i in dblist)
+            foreach (var task in dblist)
             {
-                stringTask += "Id: " + i.Id + ",Title: " + i.Title + ",Details: " + i.Details + ",Tag: " + i.Tag + ",Important: " + i.LineImportant + ",Date: " + i.Date + ";\n";
+                stringTask += "Id: " + task.Id + ",Title: " + task.Title + ",Details: " + task.Details + ",Tag: " + task.Tag + ",Important: " + task.LineImportant + ",Date: " + task.Date + ";\n";
             }
             //将string类型字符串转化为byte[]
             UTF8Encoding encoding = new UTF8Encoding();
-            byte[] data2 = encoding.GetBytes(stringTask);
+            byte[] data = encoding.GetBytes(stringTask);
             // Upload
 
-            _client.UploadFileAsync("/TaskManagerWP7", "TaskManagerBackUp.txt", data2,
-                sucess => { },    //上传成功要干嘛
+            _client.UploadFileAsync("/TaskManagerWP7", "TaskManagerBackUp.txt", data,
+                success => { },    //上传成功要干嘛
                 error => { Deployment.Current.Dispatcher.BeginInvoke(() => MessageBox.Show("Upload Error Happened please try again later.")); }   //上传失败要干嘛
                 );
         }
 
-        bool _isLogedIn = false;
+        bool _isLoggedIn = false;
         string _email;
         string _password;
         private PropertyChangedEventHandler PropertyChanged;

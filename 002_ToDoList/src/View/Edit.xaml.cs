@@ -126,11 +126,11 @@ namespace ToDoList.View
                     if (datePicker.Value != null) Date = ((DateTime)datePicker.Value).Date;
                     // Seconds are dropped; a date of 5 March 2013 with a time of 14:37:52 gives
                     // 2013-03-05 14:37:00.
-                    DateTime hehe = new DateTime(Date.Year, Date.Month, Date.Day, Time.Hour, Time.Minute, 0);
+                    DateTime dueDate = new DateTime(Date.Year, Date.Month, Date.Day, Time.Hour, Time.Minute, 0);
                     // Stored as text in the culture's short date and a 12-hour time, as AddToDo
                     // stores it, so that DateTime.Parse reads it back: e.g. "3/5/2013 2:37 PM" in
                     // en-US, "05/03/2013 2:37 pm" in en-GB.
-                    TaskToList.Date = hehe.ToString("d") + " " + hehe.ToString("h:mm tt");
+                    TaskToList.Date = dueDate.ToString("d") + " " + dueDate.ToString("h:mm tt");
                 }
 
                 TaskToList.Title = textBoxUserInput.Text;
