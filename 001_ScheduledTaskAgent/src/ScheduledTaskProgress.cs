@@ -39,7 +39,7 @@ namespace ScheduledTaskAgent
                 dc = new TablesDataContext("Data Source = 'isostore:/TaskManager.sdf';");
                 // The whole table is loaded and then counted; for example, 3 rows give a tile
                 // count of 3.
-                var tasks = dc.Task.Select(e => e).ToList();
+                var tasks = dc.Task.ToList();
                 dc.Dispose();
 
                 ShellTile FlipTile = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString().Contains("TileID=2"));

@@ -55,7 +55,7 @@ namespace ToDoList
                         // parse is left out of the alert.
                         if (DateTime.Parse(item.Date) < DateTime.Now.Date)
                             expiredTasks += "标题: " + item.Title + "\n 标签: " + item.Tag + "\n 日期: "
-                                                + DateTime.Parse(item.Date).Date.Date.Day + "/" + DateTime.Parse(item.Date).Date.Date.Month + "/" + DateTime.Parse(item.Date).Date.Date.Year+" \n \n";
+                                                + DateTime.Parse(item.Date).Date.Day + "/" + DateTime.Parse(item.Date).Date.Month + "/" + DateTime.Parse(item.Date).Date.Year+" \n \n";
                     }
                     catch(Exception) //if task doesn't have a valid Date 
                     {

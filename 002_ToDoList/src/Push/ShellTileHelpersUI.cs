@@ -30,8 +30,7 @@ namespace ToDoList.Push
         public static bool IsPinned(Tasks project)
         {
             MakePinnedProjectUri();
-            var result = ShellTileHelpersCore.IsPinned(new Uri("/View/DetailsPage.xaml?selectedItem=" + project.Id, UriKind.Relative));
-            return result;
+            return ShellTileHelpersCore.IsPinned(new Uri("/View/DetailsPage.xaml?selectedItem=" + project.Id, UriKind.Relative));
         }
 
         public void unPinAllProjects()
@@ -104,8 +103,7 @@ namespace ToDoList.Push
                 BackBackgroundImage = new Uri("isostore:" + fileName, UriKind.Absolute)
             };
 
-            var pageUri = MakePinnedProjectUri();
-            ShellTileHelpersCore.Pin(pageUri, tile);
+            ShellTileHelpersCore.Pin(uri, tile);
 
             // The scheduled agent keeps the tile's count while UseTileUpdater is set.
             if (ScheduledActionService.Find("TaskManagerTileUpdater") == null)

@@ -12,11 +12,9 @@ namespace ToDoList
         public AddToDo()
         {
             InitializeComponent();
-            List<Tags> tag = new List<Tags>();
             using (TablesDataContext database = new TablesDataContext("Data Source = 'isostore:/TaskManager.sdf';"))
             {
-                tag = (from ee in database.Tags select ee).ToList();
-                listPicker.ItemsSource = tag;
+                listPicker.ItemsSource = (from ee in database.Tags select ee).ToList();
 
             }
         }

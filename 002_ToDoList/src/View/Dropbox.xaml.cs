@@ -107,7 +107,7 @@ namespace ToDoList.View
         {
             // Not awaited; the upload below may start before the folder exists.
             _client.CreateFolderAsync("TaskManagerWP7", s => { }, ee => { });  //如果成功了，那么以后再创建，就会报错，never mind
-            List<Tasks> dblist = context.Task.Select(ee => ee).ToList();
+            List<Tasks> dblist = context.Task.ToList();
             stringTask = "";
             foreach (var task in dblist)
             {

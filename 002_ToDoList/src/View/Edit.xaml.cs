@@ -34,8 +34,8 @@ namespace ToDoList.View
             {
                 // Read into a list before the context is disposed, since the picker keeps these
                 // items after the using block ends.
-                TagList = context.Tags.Select(e => e).ToList();
-                listPicker.ItemsSource = TagList.ToList();
+                TagList = context.Tags.ToList();
+                listPicker.ItemsSource = TagList;
             }
             try
             {
@@ -46,7 +46,7 @@ namespace ToDoList.View
                     {
                         // First throws when no task has this Id; the catch below turns that into a
                         // return to the main page.
-                        var TaskToList = context.Task.First(ee => ee.Id == index); ;
+                        var TaskToList = context.Task.First(ee => ee.Id == index);
                         this.DataContext = TaskToList;
                         DetailId = TaskToList.Id;
                         // The toggle state drives whether the pickers are editable, so the same
@@ -80,7 +80,7 @@ namespace ToDoList.View
                     Deployment.Current.Dispatcher.BeginInvoke(() => NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative)));
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 Deployment.Current.Dispatcher.BeginInvoke(() => NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative)));
             }
