@@ -43,10 +43,10 @@ namespace ToDoList
                 // All tasks are read into memory first so that DateTime.Parse runs in ordinary
                 // LINQ rather than inside the SQL query, which could not translate it.
                 var expiredData = (from e in context.Task select e).ToList();
-                var ex = from a in expiredData
-                         where a.hasDate == true
-                         select a;
-                foreach (var item in ex)
+                var datedTasks = from a in expiredData
+                                 where a.hasDate == true
+                                 select a;
+                foreach (var item in datedTasks)
                 {
                     try
                     {
